@@ -1,0 +1,8 @@
+namespace Login
+{
+    public static class DebugHelper
+    {
+
+        public static bool IsDebug => true;
+    }
+}

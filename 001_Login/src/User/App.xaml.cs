@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace User
+{
+    public partial class App : Application
+    {
+    }
+}

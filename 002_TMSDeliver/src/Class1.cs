@@ -1,0 +1,9 @@
+namespace TMS.Deliver
+{
+    /// <summary>
+    /// Holds no members and is never referenced by the other code here.
+    /// </summary>
+    public class Class1
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System.Windows;
+
+namespace WpfApp1
+{
+    /// <summary>
+    /// 应用程序类
+    /// </summary>
+    public class App : Application
+    {
+    }
+}
