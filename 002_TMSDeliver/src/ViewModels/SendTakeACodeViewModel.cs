@@ -14,7 +14,7 @@ using System.Text.RegularExpressions;
 using System.Windows;
 using TMS.Deliver.Data;
 using TMS.Deliver.Include;
-using TMS.Deliver.Include.DataAccess;
+using static TMS.Deliver.Include.DataAccess;
 using TMS.Deliver.Models;
 using TMS.Deliver.Views.WIN;
 
@@ -376,7 +376,7 @@ namespace TMS.Deliver.ViewModels
             get { return _isReadOnly; }
             set { _isReadOnly = value; RaisePropertyChanged("IsReadOnly"); }
         }
-        private int _pageCount;
+        private int _pageCount = 1000;
         /// <summary>
         /// 设置1次1000条
         /// </summary>
@@ -388,6 +388,10 @@ namespace TMS.Deliver.ViewModels
                 _pageCount = value; RaisePropertyChanged("PageCount");
             }
         }
+        /// <summary>
+        /// 分页行号
+        /// </summary>
+        public PageArgument PageArgument { get; set; } = new PageArgument();
         /// <summary>
         /// 构造函数
         /// </summary>

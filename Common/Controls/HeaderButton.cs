@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace Common.Controls
+{
+    /// <summary>
+    /// 页头按钮
+    /// </summary>
+    public class HeaderButton : Button
+    {
+    }
+}
