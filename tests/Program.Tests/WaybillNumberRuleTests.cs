@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using TMS.Deliver.Include;
@@ -40,7 +39,7 @@ namespace Program.Tests
         public async Task EmptyRuleIsReadFromConfigThroughTheBackendAndKept()
         {
             var listener = new HttpListener();
-            int port = FreePort();
+            int port = Loopback.FreePort();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
             listener.Start();
             string body = null;
@@ -75,7 +74,7 @@ namespace Program.Tests
         public void AFailedQueryThrowsItsMessage()
         {
             var listener = new HttpListener();
-            int port = FreePort();
+            int port = Loopback.FreePort();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
             listener.Start();
             Task.Run(() =>
@@ -95,15 +94,6 @@ namespace Program.Tests
             {
                 listener.Close();
             }
-        }
-
-        private static int FreePort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
         }
     }
 }
