@@ -109,17 +109,16 @@ namespace Common
         public IList<T> QueryList<T>(string sql, object[] parameters) where T : new()
         {
             var table = Query(sql, parameters, null);
+            var properties = table.Columns.Cast<DataColumn>().ToDictionary(c => c, c => typeof(T).GetProperties()
+                .FirstOrDefault(p => string.Equals(p.Name, c.ColumnName.Replace("_", ""), StringComparison.OrdinalIgnoreCase)));
             var list = new List<T>();
             foreach (DataRow row in table.Rows)
             {
                 var item = new T();
-                foreach (DataColumn column in table.Columns)
+                foreach (var column in properties.Where(c => c.Value != null && row[c.Key] != DBNull.Value))
                 {
-                    var property = typeof(T).GetProperties().FirstOrDefault(p => string.Equals(p.Name, column.ColumnName.Replace("_", ""), StringComparison.OrdinalIgnoreCase));
-                    if (property != null && row[column] != DBNull.Value)
-                    {
-                        property.SetValue(item, Convert.ChangeType(row[column], Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType));
-                    }
+                    var type = column.Value.PropertyType;
+                    column.Value.SetValue(item, Convert.ChangeType(row[column.Key], Nullable.GetUnderlyingType(type) ?? type));
                 }
                 list.Add(item);
             }

@@ -1,7 +1,9 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
+using System.IO;
 using System.Text;
+using System.Threading.Tasks;
 
 namespace Program.Tests
 {
@@ -52,6 +54,44 @@ namespace Program.Tests
                 read += n;
             }
             return data;
+        }
+    }
+
+    /// <summary>
+    /// The backend on a free port: answers one request with the reply; Request gives that
+    /// request's Authorization header, path and body.
+    /// </summary>
+    sealed class Backend : IDisposable
+    {
+        private readonly HttpListener _listener = new HttpListener();
+
+        public Backend(string reply)
+        {
+            Url = "http://127.0.0.1:" + Loopback.FreePort();
+            _listener.Prefixes.Add(Url + "/");
+            _listener.Start();
+            Request = Task.Run(() =>
+            {
+                var context = _listener.GetContext();
+                string request;
+                using (var reader = new StreamReader(context.Request.InputStream))
+                {
+                    request = context.Request.Headers["Authorization"] + " " + context.Request.Url.AbsolutePath + " " + reader.ReadToEnd();
+                }
+                byte[] data = Encoding.UTF8.GetBytes(reply);
+                context.Response.OutputStream.Write(data, 0, data.Length);
+                context.Response.Close();
+                return request;
+            });
+        }
+
+        public string Url { get; }
+
+        public Task<string> Request { get; }
+
+        public void Dispose()
+        {
+            _listener.Close();
         }
     }
 }

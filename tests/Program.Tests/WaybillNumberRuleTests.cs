@@ -1,7 +1,4 @@
 using System;
-using System.IO;
-using System.Net;
-using System.Text;
 using System.Threading.Tasks;
 using TMS.Deliver.Include;
 using Xunit;
@@ -38,34 +35,13 @@ namespace Program.Tests
         [Fact]
         public async Task EmptyRuleIsReadFromConfigThroughTheBackendAndKept()
         {
-            var listener = new HttpListener();
-            int port = Loopback.FreePort();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            listener.Start();
-            string body = null;
-            var served = Task.Run(() =>
+            using (var backend = new Backend("{\"status\":\"success\",\"data\":[{\"KEY\":\"transfernum.rule\",\"VALUE\":\"^R(\\\\d+)$→T$1\"}]}"))
             {
-                var context = listener.GetContext();
-                using (var reader = new StreamReader(context.Request.InputStream))
-                {
-                    body = context.Request.Url.AbsolutePath + " " + reader.ReadToEnd();
-                }
-                var reply = Encoding.UTF8.GetBytes("{\"status\":\"success\",\"data\":[{\"KEY\":\"transfernum.rule\",\"VALUE\":\"^R(\\\\d+)$→T$1\"}]}");
-                context.Response.OutputStream.Write(reply, 0, reply.Length);
-                context.Response.Close();
-            });
-            try
-            {
-                DataAccess.DataRequest = new Common.DataRequest { URL = "http://127.0.0.1:" + port };
+                DataAccess.DataRequest = new Common.DataRequest { URL = backend.Url };
 
                 Assert.Equal("T123", WaybillNumberRule.ReturnNo("R123"));
-                await served;
-                Assert.Contains("/query {\"sql\":\"SELECT * FROM t_config where key = 'transfernum.rule'\"", body);
+                Assert.Contains("/query {\"sql\":\"SELECT * FROM t_config where key = 'transfernum.rule'\"", await backend.Request);
                 Assert.Equal(@"^R(\d+)$→T$1", WaybillNumberRule.RuleStr);
-            }
-            finally
-            {
-                listener.Close();
             }
             Assert.Equal("T9", WaybillNumberRule.ReturnNo("R9"));
         }
@@ -73,26 +49,11 @@ namespace Program.Tests
         [Fact]
         public void AFailedQueryThrowsItsMessage()
         {
-            var listener = new HttpListener();
-            int port = Loopback.FreePort();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            listener.Start();
-            Task.Run(() =>
+            using (var backend = new Backend("{\"status\":\"error\",\"message\":\"table missing\"}"))
             {
-                var context = listener.GetContext();
-                var reply = Encoding.UTF8.GetBytes("{\"status\":\"error\",\"message\":\"table missing\"}");
-                context.Response.OutputStream.Write(reply, 0, reply.Length);
-                context.Response.Close();
-            });
-            try
-            {
-                DataAccess.DataRequest = new Common.DataRequest { URL = "http://127.0.0.1:" + port };
+                DataAccess.DataRequest = new Common.DataRequest { URL = backend.Url };
 
                 Assert.Equal("table missing", Assert.Throws<Exception>(() => WaybillNumberRule.ReturnNo("R1")).Message);
-            }
-            finally
-            {
-                listener.Close();
             }
         }
     }
