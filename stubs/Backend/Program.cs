@@ -24,6 +24,7 @@ namespace Backend
             listener.Prefixes.Add(url);
             listener.Start();
             Console.WriteLine("listening on " + url);
+            int basePath = new Uri(url).AbsolutePath.Length - 1;
             while (true)
             {
                 var context = listener.GetContext();
@@ -32,7 +33,7 @@ namespace Backend
                 {
                     body = reader.ReadToEnd();
                 }
-                string api = context.Request.Url.AbsolutePath.Substring(new Uri(url).AbsolutePath.Length - 1);
+                string api = context.Request.Url.AbsolutePath.Substring(basePath);
                 Console.WriteLine("POST " + api + " " + body);
                 byte[] reply = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(Answer(api, body, users)));
                 context.Response.ContentType = "application/json; charset=utf-8";
