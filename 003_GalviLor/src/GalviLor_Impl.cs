@@ -90,10 +90,11 @@ namespace GalviLor
                 {
                     while (true)
                     {
+                        Socket clientSocket = null;
                         try
                         {
                             /*阻塞直到只有连接进来*/
-                            Socket clientSocket = _serverSocket.Accept();
+                            clientSocket = _serverSocket.Accept();
                             //发送
                             byte[] sendBuffer = Encoding.UTF8.GetBytes("服务端发送信息");
                             byte[] sendLength = BitConverter.GetBytes(sendBuffer.Length);
@@ -103,13 +104,18 @@ namespace GalviLor
                             {
                                 Receive(clientSocket);
                             }));
+                            lock (_socketList)
+                            {
+                                _receiveThreadList.Add(receiveThread);
+                                _socketList.Add(clientSocket);
+                            }
                             receiveThread.Start();
-                            _receiveThreadList.Add(receiveThread);
-                            _socketList.Add(clientSocket);
                         }
                         catch (Exception)
                         {
-                            break;
+                            if (clientSocket == null)
+                                break;
+                            clientSocket.Close();
                         }
                     }
                 }));
@@ -140,8 +146,11 @@ namespace GalviLor
                 while (true)
                 {
                     byte[] receiveHeadLength = new byte[4];
-                    if (socket.Receive(receiveHeadLength) == 0)
-                        throw new SocketException((int)SocketError.ConnectionReset);
+                    for (int headLength = 0, n; headLength < 4; headLength += n)
+                    {
+                        if ((n = socket.Receive(receiveHeadLength, headLength, 4 - headLength, SocketFlags.None)) == 0)
+                            throw new SocketException((int)SocketError.ConnectionReset);
+                    }
                     int receiveLength2 = BitConverter.ToInt32(receiveHeadLength, 0);//接收总长度
                     _logger.Debug("数据长度:" + receiveLength2);
                     //***************************************************   2：通过数据长度处理TCP 粘包问题  ***************************************************
@@ -196,6 +205,11 @@ namespace GalviLor
                 catch (Exception)
                 {
                 }
+                lock (_socketList)
+                {
+                    _socketList.Remove(socket);
+                    _receiveThreadList.Remove(Thread.CurrentThread);
+                }
             }
         }
 
@@ -241,30 +255,33 @@ namespace GalviLor
             /*-----------------*/
             // 关闭每个点对点通讯的线程及通道
             /*-----------------*/
-            foreach (Socket socket in _socketList)
+            lock (_socketList)
             {
-                try
+                foreach (Socket socket in _socketList)
                 {
-                    socket.Close();
-                }
-                catch (Exception)
-                { }
-            }
-            _socketList.Clear();
-            foreach (Thread thread in _receiveThreadList)
-            {
-                try
-                {
-                    if (thread != null && thread.IsAlive)
+                    try
                     {
-                        thread.Abort();
-                        _logger.Debug("所有双方通信线程");
+                        socket.Close();
                     }
+                    catch (Exception)
+                    { }
                 }
-                catch (Exception)
-                { }
+                _socketList.Clear();
+                foreach (Thread thread in _receiveThreadList)
+                {
+                    try
+                    {
+                        if (thread != null && thread.IsAlive)
+                        {
+                            thread.Abort();
+                            _logger.Debug("所有双方通信线程");
+                        }
+                    }
+                    catch (Exception)
+                    { }
+                }
+                _receiveThreadList.Clear();
             }
-            _receiveThreadList.Clear();
             _status = false;
             if (StatusChangeEvent != null)
                 StatusChangeEvent(false);

@@ -54,7 +54,9 @@ namespace Program.Tests
         {
             var device = Loopback.ConnectDevice(_port);
             byte[] first = Loopback.Frame(A1);
-            device.Write(first, 0, 10);
+            device.Write(first, 0, 2);
+            Thread.Sleep(200);
+            device.Write(first, 2, 8);
             Thread.Sleep(200);
             device.Write(first, 10, first.Length - 10);
             byte[] joined = Loopback.Frame(A1.Replace("A1", "A2")).Concat(Loopback.Frame(A1.Replace("A1", "A3"))).ToArray();
@@ -66,8 +68,10 @@ namespace Program.Tests
         [Fact]
         public void SendReachesTheDeviceAsTheMessageThenItsLength()
         {
+            Loopback.ConnectDevice(_port).Close();
             var device = Loopback.ConnectDevice(_port);
-            // The listener takes the device into its list just after greeting it.
+            // The listener takes the device into its list just after greeting it, and drops the
+            // one that left once it sees it gone.
             for (int i = 0; i < 100 && !device.DataAvailable; i++)
             {
                 _scanWeight.Send("OK");
@@ -76,6 +80,19 @@ namespace Program.Tests
 
             Assert.Equal("OK", Encoding.UTF8.GetString(Loopback.Read(device, 2)));
             Assert.Equal(2, BitConverter.ToInt32(Loopback.Read(device, 4), 0));
+        }
+
+        [Fact]
+        public void ADeviceThatLeavesBeforeItsGreetingLeavesTheListenerAccepting()
+        {
+            for (int i = 0; i < 5; i++)
+            {
+                Loopback.Reset(_port);
+            }
+            byte[] frame = Loopback.Frame(A1);
+            Loopback.ConnectDevice(_port).Write(frame, 0, frame.Length);
+
+            Assert.Equal("A1", Next().Barcode);
         }
 
         [Fact]
@@ -101,8 +118,15 @@ namespace Program.Tests
                 Assert.True(SizeCountingHelper.Start());
                 Assert.True(SizeCountingHelper.IsStarted);
                 Assert.False(SizeCountingHelper.IsStoped);
+                for (int i = 0; i < 5; i++)
+                {
+                    Loopback.Reset(SizeCountingHelper.Port);
+                }
                 byte[] frame = Loopback.Frame("{\"Barcode\":\"A1\",\"Weight\":1.2,\"Length\":30.1,\"Width\":20,\"Height\":10.5,\"Image\":\"a.jpg\"}");
-                Loopback.ConnectDevice(SizeCountingHelper.Port).Write(frame, 0, frame.Length);
+                var device = Loopback.ConnectDevice(SizeCountingHelper.Port);
+                device.Write(frame, 0, 2);
+                Thread.Sleep(200);
+                device.Write(frame, 2, frame.Length - 2);
 
                 Assert.True(received.TryTake(out SizeCountingData data, 5000));
                 Assert.Equal("A1", data.Barcode);

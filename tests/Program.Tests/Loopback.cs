@@ -41,6 +41,16 @@ namespace Program.Tests
             return stream;
         }
 
+        /// <summary>
+        /// Connects and at once leaves with a reset, before the listener can greet.
+        /// </summary>
+        public static void Reset(int port)
+        {
+            var client = new TcpClient("127.0.0.1", port);
+            client.LingerState = new LingerOption(true, 0);
+            client.Close();
+        }
+
         public static byte[] Read(NetworkStream stream, int count)
         {
             var data = new byte[count];

@@ -89,10 +89,11 @@ namespace GalviLor.Utils
                 {
                     while (true)
                     {
+                        Socket clientSocket = null;
                         try
                         {
                             /*阻塞直到只有连接进来*/
-                            Socket clientSocket = _serverSocket.Accept();
+                            clientSocket = _serverSocket.Accept();
                             //发送
                             byte[] sendBuffer = Encoding.UTF8.GetBytes("服务端发送信息");
                             byte[] sendLength = BitConverter.GetBytes(sendBuffer.Length);
@@ -104,13 +105,18 @@ namespace GalviLor.Utils
                             {
                                 Receive(clientSocket);
                             }));
+                            lock (_socketList)
+                            {
+                                _receiveThreadList.Add(receiveThread);
+                                _socketList.Add(clientSocket);
+                            }
                             receiveThread.Start();
-                            _receiveThreadList.Add(receiveThread);
-                            _socketList.Add(clientSocket);
                         }
                         catch (Exception)
                         {
-                            break;
+                            if (clientSocket == null)
+                                break;
+                            clientSocket.Close();
                         }
                     }
                 }));
@@ -176,29 +182,32 @@ namespace GalviLor.Utils
             /*-----------------*/
             // 关闭每个点对点通讯的线程及通道
             /*-----------------*/
-            foreach (Socket socket in _socketList)
+            lock (_socketList)
             {
-                try
+                foreach (Socket socket in _socketList)
                 {
-                    socket.Close();
-                }
-                catch (Exception)
-                { }
-            }
-            _socketList.Clear();
-            foreach (Thread thread in _receiveThreadList)
-            {
-                try
-                {
-                    if (thread.IsAlive)
+                    try
                     {
-                        thread.Abort();
+                        socket.Close();
                     }
+                    catch (Exception)
+                    { }
                 }
-                catch (Exception)
-                { }
+                _socketList.Clear();
+                foreach (Thread thread in _receiveThreadList)
+                {
+                    try
+                    {
+                        if (thread.IsAlive)
+                        {
+                            thread.Abort();
+                        }
+                    }
+                    catch (Exception)
+                    { }
+                }
+                _receiveThreadList.Clear();
             }
-            _receiveThreadList.Clear();
             _status = false;
             if (StatusChangeEvent != null)
                 StatusChangeEvent(false);
@@ -220,8 +229,11 @@ namespace GalviLor.Utils
                 while (true)
                 {
                     byte[] receiveHeadLength = new byte[4];
-                    if (socket.Receive(receiveHeadLength) == 0)
-                        throw new SocketException((int)SocketError.ConnectionReset);
+                    for (int headLength = 0, n; headLength < 4; headLength += n)
+                    {
+                        if ((n = socket.Receive(receiveHeadLength, headLength, 4 - headLength, SocketFlags.None)) == 0)
+                            throw new SocketException((int)SocketError.ConnectionReset);
+                    }
                     int receiveLength2 = BitConverter.ToInt32(receiveHeadLength, 0);//接收总长度
                     if (LogSetting.IsOpen)
                     {
@@ -282,6 +294,11 @@ namespace GalviLor.Utils
                 }
                 catch (Exception)
                 {
+                }
+                lock (_socketList)
+                {
+                    _socketList.Remove(socket);
+                    _receiveThreadList.Remove(Thread.CurrentThread);
                 }
             }
         }
