@@ -112,7 +112,7 @@ namespace Login
                         Logger.Debug("接口返回的数据：" + result.Status);
                         var loginSetting = SerializeUtils.Get<LoginSettingModel>();
                         loginSetting.Account = account;
-                        loginSetting.Password = password;
+                        loginSetting.Password = isRememberPassword ? password : null;
                         loginSetting.IsRememberPassword = isRememberPassword;
                         loginSetting.IsAutoLogin = isAutoLogin;
                         SerializeUtils.Save<LoginSettingModel>();
@@ -132,6 +132,7 @@ namespace Login
                             if (string.IsNullOrEmpty(Application.Current.Properties["Permission"].ToString()))
                             {
                                 MessageBox.Show(global::Login.Data.Language.Get("Lang.SettingPermissionOrRole"));
+                                this.Dispatcher.Invoke(() => login.IsEnabled = true);
                                 return;
                             }
 
