@@ -33,6 +33,15 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void BlankLinesInTheRuleTextAreSkipped()
+        {
+            WaybillNumberRule.RuleStr = @"^R(\d+)$→T$1" + Environment.NewLine + Environment.NewLine + @"^Q(\d+)$→B$1" + Environment.NewLine;
+
+            Assert.Equal("T123", WaybillNumberRule.ReturnNo("R123"));
+            Assert.Equal("Z7", WaybillNumberRule.ReturnNo("Z7"));
+        }
+
+        [Fact]
         public async Task EmptyRuleIsReadFromConfigThroughTheBackendAndKept()
         {
             using (var backend = new Backend("{\"status\":\"success\",\"data\":[{\"KEY\":\"transfernum.rule\",\"VALUE\":\"^R(\\\\d+)$→T$1\"}]}"))

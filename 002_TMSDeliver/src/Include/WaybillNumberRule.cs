@@ -36,7 +36,7 @@ namespace TMS.Deliver.Include
                     // replaces the result of the previous one. Each rule is tested against the
                     // original number, so a later match overrides an earlier one and the rules do
                     // not chain.
-                    foreach (var item in Regex.Split(RuleStr, Environment.NewLine))
+                    foreach (var item in RuleStr.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries))
                     {
                         var rules = Regex.Split(item, "→");
                         var Rules = rules[0].ToString();

@@ -131,11 +131,12 @@ namespace TMS.Deliver.ViewModels
                 try
                 {
                     // A null KeyWords throws here and the empty catch swallows it, so the list
-                    // stays as it was. Whitespace alone restores the full list, but the loop below
-                    // still runs over the spaces.
+                    // stays as it was. Whitespace alone restores the full list and skips the loop
+                    // below.
                     if (string.IsNullOrWhiteSpace(KeyWords.Trim()))
                     {
                         DataTable = SaveData;
+                        return;
                     }
                     // Every character decides the filter again and the last character wins: if it
                     // lies in the CJK range the whole keyword is matched against Name, otherwise
@@ -174,10 +175,10 @@ namespace TMS.Deliver.ViewModels
         /// </summary>
         public void OK(Window window)
         {
-            // Where never returns null, so the else branch never runs; with no rows ticked the
-            // results become empty strings and the window still closes.
+            // With no rows ticked the user is asked to tick one; ticking only the "none" row gives
+            // empty results.
             List<ExpressModel> checkedData = DataTable.Where(a => a.IsSelected).ToList();
-            if (checkedData != null)
+            if (checkedData.Count > 0)
             {
 
                 List<string> codes = new List<string>();

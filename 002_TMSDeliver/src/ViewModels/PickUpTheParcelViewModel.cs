@@ -68,10 +68,16 @@ namespace TMS.Deliver.ViewModels
         }
 
         /// <summary>
-        /// Filters combine with AND; with both fields empty the query has no condition beyond 1=1.
+        /// Filters combine with AND; with both fields empty nothing is queried and the user is asked
+        /// for a pickup code.
         /// </summary>
         private void Query()
         {
+            if (string.IsNullOrEmpty(this.DeliveryCode) && string.IsNullOrEmpty(this.Number))
+            {
+                MessageBox.Show(Include.Language.Get("Lang.Alert.Required", "Lang.PickupCode"));
+                return;
+            }
             try
             {
                 string sql = @"

@@ -40,7 +40,7 @@ namespace TMS.Deliver.ViewModels
         public string TotalWeight
         {
             get { return _totalWeight; }
-            set { _totalWeight = value; RaisePropertyChanged("totalWeight"); }
+            set { _totalWeight = value; RaisePropertyChanged("TotalWeight"); }
         }
 
         public DelegateCommand<string> QueryCommand { get; private set; }
@@ -76,7 +76,7 @@ namespace TMS.Deliver.ViewModels
         public IList<IntEntry> DataStatus
         {
             get { return _dataStatus; }
-            set { _dataStatus = value; RaisePropertyChanged("dataStatus"); }
+            set { _dataStatus = value; RaisePropertyChanged("DataStatus"); }
         }
 
         private int _totalCount;
@@ -185,7 +185,7 @@ namespace TMS.Deliver.ViewModels
         public string Visible
         {
             get { return _visible; }
-            set { _visible = value; RaisePropertyChanged("visible"); }
+            set { _visible = value; RaisePropertyChanged("Visible"); }
         }
 
         private DataRowView _row;
@@ -599,7 +599,7 @@ namespace TMS.Deliver.ViewModels
                     if (StartTime.HasValue)
                     {
                         //开始时间
-                        string seartTiem = StartTime.ToString().Substring(0, StartTime.ToString().Length - 8).Replace("/", "-").Trim();
+                        string seartTiem = StartTime.Value.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
                         var searchCreateDate = string.Format("{0}{1}{2}", "TO_DATE('", seartTiem, "','yyyy-MM-dd')");
 
                         join = join + string.Format(" AND trunc(o .MODIFY_DATE)>={0}", searchCreateDate);
@@ -607,7 +607,7 @@ namespace TMS.Deliver.ViewModels
                     if (EndTime.HasValue)
                     {
                         //结束时间
-                        string endTime = EndTime.ToString().Substring(0, EndTime.ToString().Length - 8).Replace("/", "-").Trim();
+                        string endTime = EndTime.Value.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
                         var searchCreateDate = string.Format("{0}{1}{2}", "TO_DATE('", endTime, "','yyyy-MM-dd')");
 
                         join = join + string.Format(" AND trunc(o .MODIFY_DATE)<={0}", searchCreateDate);
@@ -647,7 +647,7 @@ namespace TMS.Deliver.ViewModels
                             {
                                 // A new search empties the current grid before loading, so old
                                 // rows are not shown alongside the new results.
-                                DataTable?.Clear();
+                                Application.Current.Dispatcher.Invoke(() => DataTable?.Clear());
                             }
 
                             IsLoading = true;
