@@ -255,32 +255,36 @@ namespace GalviLor
             /*-----------------*/
             // 关闭每个点对点通讯的线程及通道
             /*-----------------*/
+            Socket[] sockets;
+            Thread[] threads;
             lock (_socketList)
             {
-                foreach (Socket socket in _socketList)
-                {
-                    try
-                    {
-                        socket.Close();
-                    }
-                    catch (Exception)
-                    { }
-                }
+                sockets = _socketList.ToArray();
                 _socketList.Clear();
-                foreach (Thread thread in _receiveThreadList)
-                {
-                    try
-                    {
-                        if (thread != null && thread.IsAlive)
-                        {
-                            thread.Abort();
-                            _logger.Debug("所有双方通信线程");
-                        }
-                    }
-                    catch (Exception)
-                    { }
-                }
+                threads = _receiveThreadList.ToArray();
                 _receiveThreadList.Clear();
+            }
+            foreach (Socket socket in sockets)
+            {
+                try
+                {
+                    socket.Close();
+                }
+                catch (Exception)
+                { }
+            }
+            foreach (Thread thread in threads)
+            {
+                try
+                {
+                    if (thread != null && thread.IsAlive)
+                    {
+                        thread.Abort();
+                        _logger.Debug("所有双方通信线程");
+                    }
+                }
+                catch (Exception)
+                { }
             }
             _status = false;
             if (StatusChangeEvent != null)

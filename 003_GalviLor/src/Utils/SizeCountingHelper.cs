@@ -182,31 +182,35 @@ namespace GalviLor.Utils
             /*-----------------*/
             // 关闭每个点对点通讯的线程及通道
             /*-----------------*/
+            Socket[] sockets;
+            Thread[] threads;
             lock (_socketList)
             {
-                foreach (Socket socket in _socketList)
-                {
-                    try
-                    {
-                        socket.Close();
-                    }
-                    catch (Exception)
-                    { }
-                }
+                sockets = _socketList.ToArray();
                 _socketList.Clear();
-                foreach (Thread thread in _receiveThreadList)
-                {
-                    try
-                    {
-                        if (thread.IsAlive)
-                        {
-                            thread.Abort();
-                        }
-                    }
-                    catch (Exception)
-                    { }
-                }
+                threads = _receiveThreadList.ToArray();
                 _receiveThreadList.Clear();
+            }
+            foreach (Socket socket in sockets)
+            {
+                try
+                {
+                    socket.Close();
+                }
+                catch (Exception)
+                { }
+            }
+            foreach (Thread thread in threads)
+            {
+                try
+                {
+                    if (thread.IsAlive)
+                    {
+                        thread.Abort();
+                    }
+                }
+                catch (Exception)
+                { }
             }
             _status = false;
             if (StatusChangeEvent != null)
