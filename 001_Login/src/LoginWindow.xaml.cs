@@ -82,14 +82,14 @@ namespace Login
             if (string.IsNullOrWhiteSpace(account))
             {
                 login.IsEnabled = true;
-                MessageBox.Show(global::Login.Data.Language.Get("Lang.Alert.Required","Lang.Account"), global::Login.Data.Language.Get("Lang.Title.Alert"), MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                MessageBox.Show(Data.Language.Get("Lang.Alert.Required","Lang.Account"), Data.Language.Get("Lang.Title.Alert"), MessageBoxButton.OK, MessageBoxImage.Asterisk);
                 return;
             }
 
             if (string.IsNullOrWhiteSpace(password))
             {
                 login.IsEnabled = true;
-                MessageBox.Show(global::Login.Data.Language.Get("Lang.Alert.Required", "Lang.PassWord"), global::Login.Data.Language.Get("Lang.Title.Alert"), MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                MessageBox.Show(Data.Language.Get("Lang.Alert.Required", "Lang.PassWord"), Data.Language.Get("Lang.Title.Alert"), MessageBoxButton.OK, MessageBoxImage.Asterisk);
                 return;
             }
             // 记录这次输入
@@ -131,7 +131,7 @@ namespace Login
                             Application.Current.Properties["Permission"] = Converter.Convert<string>(result.Data["permission"]);
                             if (string.IsNullOrEmpty(Application.Current.Properties["Permission"].ToString()))
                             {
-                                MessageBox.Show(global::Login.Data.Language.Get("Lang.SettingPermissionOrRole"));
+                                MessageBox.Show(Data.Language.Get("Lang.SettingPermissionOrRole"));
                                 this.Dispatcher.Invoke(() => login.IsEnabled = true);
                                 return;
                             }
@@ -174,7 +174,7 @@ namespace Login
                         this.Dispatcher.Invoke(() =>
                         {
                             login.IsEnabled = true;
-                            MessageBox.Show(global::Login.Data.Language.Get("Lang.LoginFaild"), global::Login.Data.Language.Get("Lang.LoginFaild.Hint"), MessageBoxButton.OK, MessageBoxImage.Error);
+                            MessageBox.Show(Data.Language.Get("Lang.LoginFaild"), Data.Language.Get("Lang.LoginFaild.Hint"), MessageBoxButton.OK, MessageBoxImage.Error);
                         });
                     }
                 }
@@ -294,13 +294,13 @@ namespace Login
         private static void SaveDataToEUB(string account, string password, string organizationName)
         {
             // 保存扫描秤设置
-            var wantedKvp = SerializeUtils.Get<ScanWeightSettingModel>();
+            var scanWeightSetting = SerializeUtils.Get<ScanWeightSettingModel>();
 
             var data = new Hashtable();
             data.Add("account", account);
             data.Add("password", password);
             data.Add("organizationName", organizationName);
-            data.Add("ScanWeightSetting", wantedKvp.Name);
+            data.Add("ScanWeightSetting", scanWeightSetting.Name);
             FileStream fstream = new FileStream("DataFile.dat", FileMode.Create);
             //创建一个格式化器
             BinaryFormatter bf = new BinaryFormatter();

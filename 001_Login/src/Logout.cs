@@ -1,3 +1,4 @@
+using Login.Data;
 using PluginAPI;
 using System.ComponentModel.Composition;
 using System.Windows;
@@ -18,17 +19,17 @@ namespace Login
         public void Started()
         {
             Menu menu = new Menu();
-            menu.Name = global::Login.Data.Language.Get("Lang.DropOut");
+            menu.Name = Language.Get("Lang.DropOut");
             menu.Runner = new Runner()
             {
-                Action = new System.Action(DoLogout)
+                Action = DoLogout
             };
             PluginAPI.Environment.Menus.Add(menu);
         }
 
         void DoLogout()
         {
-            MessageBoxResult result = MessageBox.Show(global::Login.Data.Language.Get("Lang.Alert.AreYouSure", "Lang.DropOut"), global::Login.Data.Language.Get("Lang.Title.Alert"), MessageBoxButton.OKCancel, MessageBoxImage.Question);
+            MessageBoxResult result = MessageBox.Show(Language.Get("Lang.Alert.AreYouSure", "Lang.DropOut"), Language.Get("Lang.Title.Alert"), MessageBoxButton.OKCancel, MessageBoxImage.Question);
             if (result == MessageBoxResult.OK)
             {
                 Application.Current.Shutdown();

@@ -16,11 +16,11 @@ namespace Login.Converters
             bool? v = null;
             if (value is string)
             {
-                if ((value as string).ToLower().Equals((bool.TrueString).ToLower()))
+                if ((value as string).ToLower().Equals(bool.TrueString.ToLower()))
                 {
                     v = true;
                 }
-                else if ((value as string).ToLower().Equals((bool.FalseString).ToLower()))
+                else if ((value as string).ToLower().Equals(bool.FalseString.ToLower()))
                 {
                     v = false;
                 }
@@ -31,7 +31,7 @@ namespace Login.Converters
                 {
                     v = false;
                 }
-                else if (value as int? == (int)1)
+                else if (value as int? == 1)
                 {
                     v = true;
                 }
@@ -42,7 +42,7 @@ namespace Login.Converters
                 {
                     v = false;
                 }
-                else if (value as decimal? == (decimal)1)
+                else if (value as decimal? == 1M)
                 {
                     v = true;
                 }
@@ -58,11 +58,11 @@ namespace Login.Converters
             bool? v = null;
             if (value is string)
             {
-                if ((value as string).ToLower().Equals((bool.TrueString).ToLower()))
+                if ((value as string).ToLower().Equals(bool.TrueString.ToLower()))
                 {
                     v = true;
                 }
-                else if ((value as string).ToLower().Equals((bool.FalseString).ToLower()))
+                else if ((value as string).ToLower().Equals(bool.FalseString.ToLower()))
                 {
                     v = false;
                 }
@@ -73,7 +73,7 @@ namespace Login.Converters
                 {
                     v = false;
                 }
-                else if (value as int? == (int)1)
+                else if (value as int? == 1)
                 {
                     v = true;
                 }
@@ -84,7 +84,7 @@ namespace Login.Converters
                 {
                     v = false;
                 }
-                else if (value as decimal? == (decimal)1)
+                else if (value as decimal? == 1M)
                 {
                     v = true;
                 }
