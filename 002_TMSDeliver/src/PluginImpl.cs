@@ -24,7 +24,6 @@ namespace TMS.Deliver
 
         public void Init()
         {
-            ;
         }
 
         /// <summary>
@@ -41,38 +40,38 @@ namespace TMS.Deliver
             IList<Menu> menus = PluginAPI.Environment.Menus;
             // Permissions arrive as one comma-separated string; entries are compared exactly, so
             // surrounding spaces prevent a match.
-            string[] pers = System.Windows.Application.Current.Properties["Permission"].ToString().Split(',');
+            string[] permissions = System.Windows.Application.Current.Properties["Permission"].ToString().Split(',');
 
-            Menu m = new Menu();
-            m.Name = Include.Language.Get("Lang.SelfPickupManagement");
+            Menu menu = new Menu();
+            menu.Name = Include.Language.Get("Lang.SelfPickupManagement");
 
-            Menu m2 = new Menu();
-            Menu m3 = new Menu();
-            int n = 0;
+            Menu pickUpMenu = new Menu();
+            Menu sendCodeMenu = new Menu();
+            int itemCount = 0;
             // Each menu item is added once per matching permission, so a permission repeated in
             // the list adds that item twice.
-            foreach (string p in pers)
+            foreach (string p in permissions)
             {
-                if (p.ToString() == "W_PickUpTheParcel")
+                if (p == "W_PickUpTheParcel")
                 {
-                    m2.Name=Include.Language.Get("Lang.PickupCode");
-                    m2.Runner = new Runner { Link = "pack://application:,,,/TMS.Deliver;component/Views/PickUpTheParcelPage.xaml" };
-                    m.Items.Add(m2);
-                    n++;
+                    pickUpMenu.Name = Include.Language.Get("Lang.PickupCode");
+                    pickUpMenu.Runner = new Runner { Link = "pack://application:,,,/TMS.Deliver;component/Views/PickUpTheParcelPage.xaml" };
+                    menu.Items.Add(pickUpMenu);
+                    itemCount++;
                 }
-                if (p.ToString() == "W_SendTakeACode")
+                if (p == "W_SendTakeACode")
                 {
-                    m3.Name = Include.Language.Get("Lang.PickupCodeSent");
-                    m3.Runner = new Runner { Link = "pack://application:,,,/TMS.Deliver;component/Views/SendTakeACodePage.xaml" };
-                    m.Items.Add(m3);
-                    n++;
+                    sendCodeMenu.Name = Include.Language.Get("Lang.PickupCodeSent");
+                    sendCodeMenu.Runner = new Runner { Link = "pack://application:,,,/TMS.Deliver;component/Views/SendTakeACodePage.xaml" };
+                    menu.Items.Add(sendCodeMenu);
+                    itemCount++;
                 }
             }
             // The parent menu is registered only when at least one child was added, so users
             // without either permission see no empty menu.
-            if (n > 0)
+            if (itemCount > 0)
             {
-                menus.Add(m);
+                menus.Add(menu);
             }
         }
 

@@ -18,7 +18,7 @@ namespace TMS.Deliver.Data
         {
             IList<StringEntry> entries = new StringEntry[]
             {
-                new StringEntry { Value = ""+"操作日期", Name = Language.Get("Lang.OperationDate") },
+                new StringEntry { Value = "操作日期", Name = Language.Get("Lang.OperationDate") },
             }.ToList();
             if (Optional)
             {

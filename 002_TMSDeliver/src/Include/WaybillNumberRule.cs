@@ -1,7 +1,6 @@
 using System;
 using System.Text.RegularExpressions;
 using Common.Utils;
-using TMS.Deliver.Include;
 
 namespace TMS.Deliver.Include
 {
@@ -15,8 +14,6 @@ namespace TMS.Deliver.Include
         /// <returns></returns>
         public static string ReturnNo(string WaybillNumber)
         {
-            int WaybillNumberLength = WaybillNumber.Length;
-
             string returnWaybillNumber = WaybillNumber;
             // The rule is read from t_config once and cached in the static RuleStr. An empty
             // config never caches, so the query runs again on every call.
@@ -39,21 +36,21 @@ namespace TMS.Deliver.Include
                     foreach (var item in RuleStr.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries))
                     {
                         var rules = Regex.Split(item, "→");
-                        var Rules = rules[0].ToString();
-                        if (Regex.IsMatch(WaybillNumber, Rules))
+                        var pattern = rules[0];
+                        if (Regex.IsMatch(WaybillNumber, pattern))
                         {
                             // A rule with no "→" makes rules[1] throw IndexOutOfRange.
-                            returnWaybillNumber = Regex.Replace(WaybillNumber, Rules, rules[1]);
+                            returnWaybillNumber = Regex.Replace(WaybillNumber, pattern, rules[1]);
                         }
                     }
                 }
                 else
                 {
                     var rules = Regex.Split(RuleStr, "→");
-                    var Rules = rules[0].ToString();
-                    if (Regex.IsMatch(WaybillNumber, Rules))
+                    var pattern = rules[0];
+                    if (Regex.IsMatch(WaybillNumber, pattern))
                     {
-                        returnWaybillNumber = Regex.Replace(WaybillNumber, Rules, rules[1]);
+                        returnWaybillNumber = Regex.Replace(WaybillNumber, pattern, rules[1]);
                     }
                 }
             }

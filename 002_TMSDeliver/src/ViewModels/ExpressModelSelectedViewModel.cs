@@ -144,7 +144,7 @@ namespace TMS.Deliver.ViewModels
                     // do a Code match for "AB".
                     foreach (char key in KeyWords.ToCharArray())
                     {
-                        if ((int)key >= 0x4E00 && (int)key <= 0x9FBB)
+                        if (key >= 0x4E00 && key <= 0x9FBB)
                         {
                             DataTable = SaveData.Where(p => p.Name.Contains(KeyWords)).ToList();
                         }
@@ -152,20 +152,13 @@ namespace TMS.Deliver.ViewModels
                         {
                             // Rows with a null or empty Code are dropped, and that includes the
                             // "none" row.
-                            DataTable = SaveData.Where(P => !string.IsNullOrEmpty(P.Code) && P.Code.Contains(KeyWords.ToUpper().Trim())).ToList();
+                            DataTable = SaveData.Where(p => !string.IsNullOrEmpty(p.Code) && p.Code.Contains(KeyWords.ToUpper().Trim())).ToList();
                         }
                     }
                 }
                 catch
                 {
                 }
-                return;
-
-            };
-            worker.RunWorkerCompleted += (sender, e) =>
-            {
-                return;
-
             };
             worker.RunWorkerAsync();
         }

@@ -139,25 +139,25 @@ namespace TMS.Deliver.ViewModels
                 MessageBox.Show(Include.Language.Get("Lang.QueryEmpty"));
                 return;
             }
-            string api = "";
+            string json = "";
             if (type == "ConfirmReceipt")
             {
-                var pb = new { id = Converter.Convert<int?>(this.Dic["ID"].ToString()), status = 30 };
-                api = JsonConvert.SerializeObject(pb);
+                var body = new { id = Converter.Convert<int?>(this.Dic["ID"].ToString()), status = 30 };
+                json = JsonConvert.SerializeObject(body);
             }
             else
             {
-                var pb = new { id = Converter.Convert<int?>(this.Dic["ID"].ToString()), status = 50 };
+                var body = new { id = Converter.Convert<int?>(this.Dic["ID"].ToString()), status = 50 };
                 // A return is refused unless the loaded row already has an operator memo.
                 if (string.IsNullOrEmpty(this.Dic["OPER_MEMO"].ToString()))
                 {
                     MessageBox.Show(Include.Language.Get("Lang.Alert.Required", "Lang.ReturnMemo"));
                     return;
                 }
-                api = JsonConvert.SerializeObject(pb);
+                json = JsonConvert.SerializeObject(body);
             }
             // Allows five minutes (1000 * 5 * 60 = 300000 ms) for the server to answer.
-            Common.Result<int?> result = Include.DataAccess.DataRequest.Post<int?>("/order/pickup", api, 1000 * 5 * 60, true);
+            Common.Result<int?> result = Include.DataAccess.DataRequest.Post<int?>("/order/pickup", json, 1000 * 5 * 60, true);
             if (result.Status == "success")
             {
                 Toast.Show(Include.Language.Get("Lang.RunSuccess"));

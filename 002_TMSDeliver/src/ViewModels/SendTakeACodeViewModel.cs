@@ -479,7 +479,7 @@ namespace TMS.Deliver.ViewModels
                 if (!string.IsNullOrEmpty(OutSite))
                 {
                     //o.out_site出境口岸
-                    join += string.Format("and o.out_site = ? ");
+                    join += "and o.out_site = ? ";
                     parameterlist.Add(OutSite);
                 }
                 //承运商
@@ -534,9 +534,9 @@ namespace TMS.Deliver.ViewModels
                     // and each line is trimmed, so "\r\n" input still matches.
                     foreach (string str in Regex.Split(Number, "\n", RegexOptions.IgnoreCase))
                     {
-                        if (!str.ToString().Trim().Equals(""))
+                        if (!str.Trim().Equals(""))
                         {
-                            var waybillNum = str.ToString().Trim();
+                            var waybillNum = str.Trim();
 
                             //快投退货运单号规则
                             var num = WaybillNumberRule.ReturnNo(waybillNum);
@@ -599,8 +599,8 @@ namespace TMS.Deliver.ViewModels
                     if (StartTime.HasValue)
                     {
                         //开始时间
-                        string seartTiem = StartTime.Value.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
-                        var searchCreateDate = string.Format("{0}{1}{2}", "TO_DATE('", seartTiem, "','yyyy-MM-dd')");
+                        string startTime = StartTime.Value.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
+                        var searchCreateDate = string.Format("{0}{1}{2}", "TO_DATE('", startTime, "','yyyy-MM-dd')");
 
                         join = join + string.Format(" AND trunc(o .MODIFY_DATE)>={0}", searchCreateDate);
                     }
