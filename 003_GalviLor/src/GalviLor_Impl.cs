@@ -1,4 +1,3 @@
-using GalviLor;
 using Newtonsoft.Json.Linq;
 using NLog;
 using System;
@@ -151,18 +150,18 @@ namespace GalviLor
                         if ((n = socket.Receive(receiveHeadLength, headLength, 4 - headLength, SocketFlags.None)) == 0)
                             throw new SocketException((int)SocketError.ConnectionReset);
                     }
-                    int receiveLength2 = BitConverter.ToInt32(receiveHeadLength, 0);//接收总长度
-                    _logger.Debug("数据长度:" + receiveLength2);
+                    int receiveLength = BitConverter.ToInt32(receiveHeadLength, 0);//接收总长度
+                    _logger.Debug("数据长度:" + receiveLength);
                     //***************************************************   2：通过数据长度处理TCP 粘包问题  ***************************************************
                     MemoryStream ms = new MemoryStream();
-                    while (receiveLength2 > 0)
+                    while (receiveLength > 0)
                     {
-                        byte[] buffer = new byte[Math.Min(receiveLength2, 8192)];
-                        int receiveLength22 = socket.Receive(buffer);//接收数据流的长度
-                        if (receiveLength22 == 0)
+                        byte[] buffer = new byte[Math.Min(receiveLength, 8192)];
+                        int readLength = socket.Receive(buffer);//接收数据流的长度
+                        if (readLength == 0)
                             throw new SocketException((int)SocketError.ConnectionReset);
-                        ms.Write(buffer, 0, receiveLength22);
-                        receiveLength2 -= receiveLength22;
+                        ms.Write(buffer, 0, readLength);
+                        receiveLength -= readLength;
                     }
                     byte[] bytesData = ms.ToArray();
                     string streamData = Encoding.UTF8.GetString(bytesData, 0, bytesData.Length);
@@ -310,8 +309,7 @@ namespace GalviLor
             }
             catch (Exception ex)
             {
-                string msg = ex.Message;
-                _logger.Debug("发送给客户端信息失败：" + msg);
+                _logger.Debug("发送给客户端信息失败：" + ex.Message);
             }
         }
 

@@ -1,4 +1,3 @@
-using GalviLor;
 using System.Collections.Generic;
 
 namespace GalviLor

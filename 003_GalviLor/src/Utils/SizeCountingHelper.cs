@@ -1,4 +1,3 @@
-using GalviLor;
 using NLog;
 using System;
 using System.Collections.Generic;
@@ -238,21 +237,21 @@ namespace GalviLor.Utils
                         if ((n = socket.Receive(receiveHeadLength, headLength, 4 - headLength, SocketFlags.None)) == 0)
                             throw new SocketException((int)SocketError.ConnectionReset);
                     }
-                    int receiveLength2 = BitConverter.ToInt32(receiveHeadLength, 0);//接收总长度
+                    int receiveLength = BitConverter.ToInt32(receiveHeadLength, 0);//接收总长度
                     if (LogSetting.IsOpen)
                     {
-                        _logger.Debug("数据长度:" + receiveLength2);
+                        _logger.Debug("数据长度:" + receiveLength);
                     }
                     //***************************************************   2：通过数据长度处理TCP 粘包问题  ***************************************************
                     MemoryStream ms = new MemoryStream();
-                    while (receiveLength2 > 0)
+                    while (receiveLength > 0)
                     {
-                        byte[] buffer = new byte[Math.Min(receiveLength2, 8192)];
-                        int receiveLength22 = socket.Receive(buffer);//接收数据流的长度
-                        if (receiveLength22 == 0)
+                        byte[] buffer = new byte[Math.Min(receiveLength, 8192)];
+                        int readLength = socket.Receive(buffer);//接收数据流的长度
+                        if (readLength == 0)
                             throw new SocketException((int)SocketError.ConnectionReset);
-                        ms.Write(buffer, 0, receiveLength22);
-                        receiveLength2 -= receiveLength22;
+                        ms.Write(buffer, 0, readLength);
+                        receiveLength -= readLength;
                     }
                     byte[] bytesData = ms.ToArray();
                     string streamData = Encoding.UTF8.GetString(bytesData, 0, bytesData.Length);
@@ -286,10 +285,9 @@ namespace GalviLor.Utils
             }
             catch (Exception ex)
             {
-                string msg = ex.Message;
                 if (LogSetting.IsOpen)
                 {
-                    _logger.Debug("释放当前客户端连接异常信息：" + msg);
+                    _logger.Debug("释放当前客户端连接异常信息：" + ex.Message);
                 }
                 //释放当前客户端上占用的Socket资源
                 try
@@ -319,7 +317,7 @@ namespace GalviLor.Utils
             var ms = new MemoryStream(Encoding.UTF8.GetBytes(json));
             var obj = (T)ser.ReadObject(ms);
             ms.Close();
-            return (T)obj;
+            return obj;
         }
     }
 }
