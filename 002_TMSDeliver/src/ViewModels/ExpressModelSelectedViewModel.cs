@@ -89,11 +89,11 @@ namespace TMS.Deliver.ViewModels
             }
 
             OKCommand = new DelegateCommand<Window>(OK);
-            // LoadedCommand runs Query, the full load, while FilterCommand runs Loaded, the
-            // keyword filter; the method names are swapped against the command names.
+            // LoadedCommand runs Query, the full load, while FilterCommand runs Filter, the
+            // keyword filter.
             LoadedCommand = new DelegateCommand(Query);
             CancelCommand = new DelegateCommand<Window>(Cancel);
-            FilterCommand = new DelegateCommand(Loaded);
+            FilterCommand = new DelegateCommand(Filter);
         }
         #endregion
 
@@ -120,7 +120,7 @@ namespace TMS.Deliver.ViewModels
         /// <summary>
         /// 查询事件
         /// </summary>
-        public void Loaded()
+        public void Filter()
         {
             BackgroundWorker worker = new BackgroundWorker();
 
